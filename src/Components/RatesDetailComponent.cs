@@ -31,7 +31,7 @@ namespace GALREVAN.MvcModules.Communication.Rating.Components
             var rate = (await _rateDetailsService.ListAsync(appId, listObjectIds)).FirstOrDefault(m => m.ObjectId == id);
             var ratingViewModel = new RateViewModel();
             var ratingDetailResponseModels = new List<RatingDetailResponseModel>();
-            rateDetail.Content.ForEach(item =>
+            rateDetail?.Content?.ForEach(item =>
             {
                 ratingDetailResponseModels.Add(new RatingDetailResponseModel
                 {

@@ -136,7 +136,7 @@ namespace GALREVAN.MvcModules.Communication.Rating.Controllers
         private async Task<List<RatingDetailResponseModel>> ConvertToRateResponseModel(IEnumerable<RateDetailEntity> rateDetailEntities)
         {
             var ratingResponseModel = new List<RatingDetailResponseModel>();
-            rateDetailEntities.ForEach(item =>
+            rateDetailEntities?.ForEach(item =>
             {
                 ratingResponseModel.Add(new RatingDetailResponseModel
                 {

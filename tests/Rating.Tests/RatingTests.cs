@@ -1,6 +1,15 @@
+using GALREVAN.Communication.Business;
+using GALREVAN.Communication.Entities;
+using GALREVAN.Framework.Business;
+using GALREVAN.Framework.Entities;
+using GALREVAN.RatingService.Business;
+using GALREVAN.RatingService.Models;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -10,11 +19,13 @@ namespace Rating.Tests
 {
     public class RatingTests : IClassFixture<WebApplicationFactory<Program>>
     {
+        private readonly WebApplicationFactory<Program> _factory;
         private readonly HttpClient _client;
         private readonly Guid _productId = Guid.NewGuid();
 
         public RatingTests(WebApplicationFactory<Program> factory)
         {
+            _factory = factory;
             _client = factory.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
         }
 
@@ -45,6 +56,37 @@ namespace Rating.Tests
             var html = await Rate("Bob", 2);
             Assert.Contains("Ann wrote", html);
             Assert.True(html.IndexOf("Bob wrote") < html.IndexOf("Ann wrote"));
+        }
+
+        [Fact]
+        public async Task RatesAndProductPage_WhenTheServiceAnswersNoDetails_ShowNoReviews()
+        {
+            var client = _factory.WithWebHostBuilder(builder => builder.ConfigureTestServices(services => services.AddSingleton<IRatingService, NoDetailsRatingService>())).CreateClient();
+            var form = new Dictionary<string, string> { ["ProductId"] = _productId.ToString(), ["Point"] = "3" };
+            var response = await client.PostAsync("/Rating/Rates", new FormUrlEncodedContent(form));
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.DoesNotContain("<li>", await response.Content.ReadAsStringAsync());
+            var page = await client.GetStringAsync("/Product/Details/" + _productId);
+            Assert.Contains("0 reviews", page);
+            Assert.DoesNotContain("<li>", page);
+        }
+
+        private class NoDetailsRatingService : IRatingService
+        {
+            public Task<RateDetailEntity> SaveAsync(Guid appId, RateDetailRequestModel model, RequestUser user)
+            {
+                return Task.FromResult(new RateDetailEntity());
+            }
+
+            public Task<ListResult<RateDetailEntity>> GetAllRatingDetailAsync(Guid appId, RateDetailQueryModel query)
+            {
+                return Task.FromResult<ListResult<RateDetailEntity>>(null);
+            }
+
+            public Task<List<RatingSummaryResponseModel>> ListAsync(Guid appId, List<Guid> objectIds)
+            {
+                return Task.FromResult(objectIds.Select(id => new RatingSummaryResponseModel { ObjectId = id }).ToList());
+            }
         }
 
         [Fact]
