@@ -41,7 +41,7 @@ namespace GALREVAN.MvcModules.Communication.Rating.Controllers
                 var rateModel = new RateDetailQueryModel();
                 rateModel.ObjectId = ratesQuery.ProductId;
 
-                var bm = new RateDetailRequestModel
+                var requestModel = new RateDetailRequestModel
                 {
                     RatePoint = (byte)ratesQuery.Point,
                     RateContent = ratesQuery.RatingContent,
@@ -52,10 +52,10 @@ namespace GALREVAN.MvcModules.Communication.Rating.Controllers
                         new RelatedObj(ratesQuery.ProductId.ToString(), "", ratesQuery.ProductName, ratesQuery.CustomerName, ratesQuery.CustomerPhoneNumber)
                     }
                 };
-                var bn = new RequestUser() { UserId = Guid.NewGuid() };
+                var requestUser = new RequestUser() { UserId = Guid.NewGuid() };
 
 
-                var rateDetail = await _ratingService.SaveAsync(appId, bm, bn);
+                var rateDetail = await _ratingService.SaveAsync(appId, requestModel, requestUser);
 
                 var rateDetails = await _ratingService.GetAllRatingDetailAsync(appId, rateModel);
                 
