@@ -29,7 +29,6 @@ namespace GALREVAN.MvcModules.Communication.Rating.Components
             var listObjectIds = new List<Guid>() { id };
             var rateDetail = await _rateDetailsService.GetAllRatingDetailAsync(appId, rateModel);
             var rate = (await _rateDetailsService.ListAsync(appId, listObjectIds)).FirstOrDefault(m => m.ObjectId == id);
-            var ratingViewModel = new RateViewModel();
             var ratingDetailResponseModels = new List<RatingDetailResponseModel>();
             rateDetail?.Content?.ForEach(item =>
             {
@@ -46,7 +45,7 @@ namespace GALREVAN.MvcModules.Communication.Rating.Components
                 });
             });
 
-            ratingViewModel = new RateViewModel()
+            var ratingViewModel = new RateViewModel()
             {
                 rateDetail = ratingDetailResponseModels,
                 rateSummary = rate

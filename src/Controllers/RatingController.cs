@@ -36,8 +36,6 @@ namespace GALREVAN.MvcModules.Communication.Rating.Controllers
             var appId = GetAppID();
             if (ModelState.IsValid)
             {
-                var result = new RateViewModel();
-
                 var rateModel = new RateDetailQueryModel();
                 rateModel.ObjectId = ratesQuery.ProductId;
 
@@ -61,7 +59,7 @@ namespace GALREVAN.MvcModules.Communication.Rating.Controllers
                 
                 var model = await ConvertToRateResponseModel(rateDetails?.Content);
 
-                result = new RateViewModel()
+                var result = new RateViewModel()
                 {
                     rateDetail = model.OrderByDescending(m => m.LastModifiedOnDate)
                 };
@@ -88,14 +86,12 @@ namespace GALREVAN.MvcModules.Communication.Rating.Controllers
         public async Task<IActionResult> FilterRateContent(RateQueryModel ratesQuery)
         {
             var appId = GetAppID();
-            var result = new RateViewModel();
 
             var rateModel = new RateDetailQueryModel();
             rateModel.ObjectId = ratesQuery.ProductId;
 
             int pointFilter;
             bool parsePoint = int.TryParse(ratesQuery.PointFilter, out pointFilter);
-            var ratingObjects = new List<Guid>() { ratesQuery.ProductId }; ;
             var rateDetails = await _ratingService.GetAllRatingDetailAsync(appId, rateModel);
             var ratingModel = await ConvertToRateResponseModel(rateDetails?.Content);
             if (parsePoint && pointFilter > 0)
@@ -103,7 +99,7 @@ namespace GALREVAN.MvcModules.Communication.Rating.Controllers
                 ratingModel = ratingModel.Where(m => m.RatePoint == pointFilter).OrderByDescending(m => m.LastModifiedOnDate).ToList();
             }
 
-            result = new RateViewModel()
+            var result = new RateViewModel()
             {
                 rateDetail = ratingModel.OrderByDescending(m => m.LastModifiedOnDate)
             };
@@ -118,11 +114,10 @@ namespace GALREVAN.MvcModules.Communication.Rating.Controllers
 
             if (ratesQuery != null)
             {
-                var ratingObjects = new List<Guid>() { ratesQuery.ProductId }; ;
-                var result = new RateViewModel();
+                var ratingObjects = new List<Guid>() { ratesQuery.ProductId };
                 var rates = await _ratingService.ListAsync(appId, ratingObjects);
 
-                result = new RateViewModel()
+                var result = new RateViewModel()
                 {
                     rateSummary = rates.First(),
 
