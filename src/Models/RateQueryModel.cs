@@ -16,7 +16,7 @@ namespace GALREVAN.MvcModules.Communication.Rating.Models
         public string CustomerPhoneNumber { get; set; }
         public int Point { get; set; }
         public string PointFilter { get; set; }
-        public string? ReturnPartialView { get; set; }
+        public string ReturnPartialView { get; set; }
         public bool IsReloadPage { get; set; } = false;
     }
 }
